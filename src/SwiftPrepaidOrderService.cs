@@ -1446,7 +1446,7 @@ namespace SwiftPrepaid
                     objNameSpace.Add("", "");
 
                     //Initialize the stringwriter class
-                    objStringWriter = new StringWriter();
+                    objStringWriter = new StringWriter { NewLine = "\r\n" };
 
                     //Serialize the objct, passing the stringwriter and namespace
                     objSerializer.Serialize(objStringWriter, objToSerialize, objNameSpace);
