@@ -3,12 +3,10 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using MarsFramework.Entities;
 using MarsFramework.Interfaces;
-using Obvifen.MMS.Entities.Common;
 using Obvifen.MMS.Entities.Core;
 using Obvifen.MMS.Entities.Order;
 using Obvifen.MMS.Entities.Participant;
 using Obvifen.MMS.Entities.Performance;
-using SwiftPrepaid;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
