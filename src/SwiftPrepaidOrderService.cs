@@ -541,8 +541,9 @@ namespace SwiftPrepaid
         /// <summary>
         /// Checks only the structure that BuildSubmitOrdersRequest indexes directly. There must be
         /// at least one order entry, its first entry must have at least one inventory item, and
-        /// that item must have at least one customization. Entries and items after index 0 are
-        /// never checked or sent. A null request gives INVALID_REQUEST, and any missing level gives
+        /// that item must have at least one customization, and its recipient must have at least one
+        /// address and one contact number. Entries and items after index 0 are never checked or
+        /// sent. A null request gives INVALID_REQUEST, and any missing level gives
         /// ORDER_REQUIRED.
         /// </summary>
         private ServiceStatus ValidateSubmitOrdersRequest(SubmitOrdersSearchOptions submitOrdersSearchOptions, ApplicationData appData)
@@ -558,7 +559,9 @@ namespace SwiftPrepaid
 
                 if (submitOrdersSearchOptions.orderEntryRequests == null || submitOrdersSearchOptions.orderEntryRequests.Count == 0 ||
                     submitOrdersSearchOptions.orderEntryRequests[0].inventoryOrderItems == null || submitOrdersSearchOptions.orderEntryRequests[0].inventoryOrderItems.Count == 0 ||
-                    submitOrdersSearchOptions.orderEntryRequests[0].inventoryOrderItems[0].itemCustomizations == null || submitOrdersSearchOptions.orderEntryRequests[0].inventoryOrderItems[0].itemCustomizations.Count == 0)
+                    submitOrdersSearchOptions.orderEntryRequests[0].inventoryOrderItems[0].itemCustomizations == null || submitOrdersSearchOptions.orderEntryRequests[0].inventoryOrderItems[0].itemCustomizations.Count == 0 ||
+                    (submitOrdersSearchOptions.orderEntryRequests[0].shipToInfo?.shipToInfoShiptoKey?.recipientInformation?.contactInformation?.addresses?.Count ?? 0) == 0 ||
+                    (submitOrdersSearchOptions.orderEntryRequests[0].shipToInfo?.shipToInfoShiptoKey?.recipientInformation?.contactInformation?.contactNumbers?.Count ?? 0) == 0)
                 {
                     serviceStatus = PopulateStatus(ErrorFields.ORDER_REQUIRED, null, true);
                     return serviceStatus;
@@ -901,6 +904,14 @@ namespace SwiftPrepaid
             }
             finally
             {
+                try
+                {
+                    swiftPrepaidService.Close();
+                }
+                catch
+                {
+                    swiftPrepaidService.Abort();
+                }
                swiftPrepaidService = null;
                 
             }
@@ -933,10 +944,10 @@ namespace SwiftPrepaid
 
         /// <summary>
         /// Recovery path for "Duplicate Payment ID": build the status request, call GetStatus, then
-        /// convert the response. The status produced by GetStatus is assigned to this method's own
-        /// parameter only. The caller's status variable is not changed by this call.
+        /// convert the response. The status produced by GetStatus is handed back to the caller. When
+        /// the lookup fails, the result is null.
         /// </summary>
-        private GetPromocodeResponse GetStatusForDuplicatePaymentID(GetPromocodeRequest swiftPrepaidRequest, ServiceStatus serviceCallStatus)
+        private GetPromocodeResponse GetStatusForDuplicatePaymentID(GetPromocodeRequest swiftPrepaidRequest, out ServiceStatus serviceCallStatus)
         {
             GetPromocodeResponse swiftPrepaidResponse = null;
             GetStatusResponse swiftPrepaidGetStatusResponse = null;
@@ -944,7 +955,8 @@ namespace SwiftPrepaid
 
             swiftPrepaidGetStatusRequest = BuildGetStatusForDuplicatePaymentID(swiftPrepaidRequest);
             swiftPrepaidGetStatusResponse = InvokeGetStatusForDuplicatePaymentID(swiftPrepaidGetStatusRequest, out serviceCallStatus);
-            swiftPrepaidResponse = ProcessGetStatusForDuplicatePaymentID(swiftPrepaidGetStatusResponse);
+            if (swiftPrepaidGetStatusResponse != null)
+                swiftPrepaidResponse = ProcessGetStatusForDuplicatePaymentID(swiftPrepaidGetStatusResponse);
 
             return swiftPrepaidResponse;
         }
@@ -986,7 +998,10 @@ namespace SwiftPrepaid
                 {
                     // The response is replaced by the recovered one, so the "Valid" test below
                     // judges the GetStatus result.
-                    swiftPrepaidResponse = GetStatusForDuplicatePaymentID(swiftPrepaidRequest, serviceCallStatus);
+                    swiftPrepaidResponse = GetStatusForDuplicatePaymentID(swiftPrepaidRequest, out serviceCallStatus);
+                    // A failed lookup has already set its TIMEOUT or SUBSYTEM_EXCEPTION status.
+                    if (swiftPrepaidResponse == null)
+                        return swiftPrepaidResponse;
                 }
 
                 // "Valid", in any case, is the only status treated as success.
@@ -1018,7 +1033,15 @@ namespace SwiftPrepaid
             }
             finally
             {
-                // The client is only dereferenced here, not closed or aborted.
+                // The client is closed, or aborted when it cannot close cleanly.
+                try
+                {
+                    swiftPrepaidService.Close();
+                }
+                catch
+                {
+                    swiftPrepaidService.Abort();
+                }
                 swiftPrepaidService = null;
             }
 

@@ -60,7 +60,7 @@ namespace MarsFramework.Exceptions
         public const string NOT_IMPLEMENTED = "1100|This operation is not implemented.|Not Implemented";
         public const string PROCESS_FAILURE = "1200|{ExternalServiceCallName} failed with error {ErrorCode}: {ErrorDescription}.|Process Failure";
         public const string INVALID_REQUEST = "1300|The request is missing or not of the expected type.|Invalid Request";
-        public const string ORDER_REQUIRED = "1310|An order entry with an item and its customizations is required.|Order Required";
+        public const string ORDER_REQUIRED = "1310|An order entry with an item, its customizations and a recipient with an address and a phone number is required.|Order Required";
         public const string MISSING_REQUIRED_FIELD = "1320|A required field is missing: {RequiredFieldName}{MissingFieldName}.|Missing Required Field";
         public const string INVALID_DATA_TYPE = "1330|The value of {InvalidFieldName} is not valid.|Invalid Data Type";
         public const string AUTHENTICATION_FAILURE = "1400|Authentication failed: {AuthenticationError}.|Authentication Failure";
