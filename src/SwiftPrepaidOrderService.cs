@@ -814,32 +814,32 @@ namespace SwiftPrepaid
         /// </summary>
         private GetStatusRequest BuildGetStatusForDuplicatePaymentID(GetPromocodeRequest swiftPrepaidRequest)
         {
-            GetStatusRequest marsGetStatusRequest = new GetStatusRequest();
+            GetStatusRequest swiftPrepaidGetStatusRequest = new GetStatusRequest();
 
-            marsGetStatusRequest.Amount = swiftPrepaidRequest.Amount;
-            marsGetStatusRequest.ClientData1 = swiftPrepaidRequest.ClientData1;
-            marsGetStatusRequest.ClientData10 = swiftPrepaidRequest.ClientData10;
-            marsGetStatusRequest.ClientData2 = swiftPrepaidRequest.ClientData2;
-            marsGetStatusRequest.ClientData3 = swiftPrepaidRequest.ClientData3;
-            marsGetStatusRequest.ClientData4 = swiftPrepaidRequest.ClientData4;
-            marsGetStatusRequest.ClientData5 = swiftPrepaidRequest.ClientData5;
-            marsGetStatusRequest.ClientData6 = swiftPrepaidRequest.ClientData6;
-            marsGetStatusRequest.ClientData7 = swiftPrepaidRequest.ClientData7;
-            marsGetStatusRequest.ClientData8 = swiftPrepaidRequest.ClientData8;
-            marsGetStatusRequest.ClientData9 = swiftPrepaidRequest.ClientData9;
-            marsGetStatusRequest.ClientId = swiftPrepaidRequest.ClientId;
-            marsGetStatusRequest.EndClientId = swiftPrepaidRequest.EndClientId;
-            marsGetStatusRequest.IssuanceProductId = swiftPrepaidRequest.IssuanceProductId;
-            marsGetStatusRequest.LocationId = swiftPrepaidRequest.LocationId;
-            marsGetStatusRequest.MainUserName = swiftPrepaidRequest.MainUserName;
+            swiftPrepaidGetStatusRequest.Amount = swiftPrepaidRequest.Amount;
+            swiftPrepaidGetStatusRequest.ClientData1 = swiftPrepaidRequest.ClientData1;
+            swiftPrepaidGetStatusRequest.ClientData10 = swiftPrepaidRequest.ClientData10;
+            swiftPrepaidGetStatusRequest.ClientData2 = swiftPrepaidRequest.ClientData2;
+            swiftPrepaidGetStatusRequest.ClientData3 = swiftPrepaidRequest.ClientData3;
+            swiftPrepaidGetStatusRequest.ClientData4 = swiftPrepaidRequest.ClientData4;
+            swiftPrepaidGetStatusRequest.ClientData5 = swiftPrepaidRequest.ClientData5;
+            swiftPrepaidGetStatusRequest.ClientData6 = swiftPrepaidRequest.ClientData6;
+            swiftPrepaidGetStatusRequest.ClientData7 = swiftPrepaidRequest.ClientData7;
+            swiftPrepaidGetStatusRequest.ClientData8 = swiftPrepaidRequest.ClientData8;
+            swiftPrepaidGetStatusRequest.ClientData9 = swiftPrepaidRequest.ClientData9;
+            swiftPrepaidGetStatusRequest.ClientId = swiftPrepaidRequest.ClientId;
+            swiftPrepaidGetStatusRequest.EndClientId = swiftPrepaidRequest.EndClientId;
+            swiftPrepaidGetStatusRequest.IssuanceProductId = swiftPrepaidRequest.IssuanceProductId;
+            swiftPrepaidGetStatusRequest.LocationId = swiftPrepaidRequest.LocationId;
+            swiftPrepaidGetStatusRequest.MainUserName = swiftPrepaidRequest.MainUserName;
             // The decrypted password is carried over. InvokeGetStatusForDuplicatePaymentID blanks
             // it only while logging.
-            marsGetStatusRequest.Password = swiftPrepaidRequest.Password;
-            marsGetStatusRequest.PaymentReferenceId = swiftPrepaidRequest.PaymentReferenceId;
-            marsGetStatusRequest.PromocodeProgramId = swiftPrepaidRequest.PromocodeProgramId;
-            marsGetStatusRequest.UserId = swiftPrepaidRequest.UserId;
+            swiftPrepaidGetStatusRequest.Password = swiftPrepaidRequest.Password;
+            swiftPrepaidGetStatusRequest.PaymentReferenceId = swiftPrepaidRequest.PaymentReferenceId;
+            swiftPrepaidGetStatusRequest.PromocodeProgramId = swiftPrepaidRequest.PromocodeProgramId;
+            swiftPrepaidGetStatusRequest.UserId = swiftPrepaidRequest.UserId;
 
-            return marsGetStatusRequest;
+            return swiftPrepaidGetStatusRequest;
         }
         /// <summary>
         /// Calls the provider's GetStatus operation under its own child event,
