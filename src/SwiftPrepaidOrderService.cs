@@ -763,7 +763,6 @@ namespace SwiftPrepaid
                         OrderEntryOrderLineStatus marsOrderEntryOrderLineStatus = new OrderEntryOrderLineStatus();
                         marsOrderEntryOrderLineStatus.orderItemCustomizations = new Collection<OrderItemCustomization>();
 
-                        marsOrderEntryOrderLineStatus.orderItemCustomizations = new Collection<OrderItemCustomization>();
                         // Echoes the id as received, with hyphens intact, not the 'x' form sent to
                         // the provider.
                         marsOrderEntryOrderLineStatus.orderItemCustomizations.Add(new OrderItemCustomization { customCode = "ObvifenTransactionId", customValue = OriginalObvifenTransactionId });
@@ -1306,7 +1305,7 @@ namespace SwiftPrepaid
                                 // braces are stripped. For example, "Missing {InvalidFieldName}"
                                 // with InvalidFieldName=CountryCode becomes "Missing CountryCode".
                                 // With a null or empty dictionary the braces remain.
-                                detailedMessage = detailedMessage.Replace(string.Format("{0}", kvPair.Key), kvPair.Value);
+                                detailedMessage = detailedMessage.Replace(kvPair.Key, kvPair.Value);
                                 detailedMessage = detailedMessage.Replace("{", "");
                                 detailedMessage = detailedMessage.Replace("}", "");
                             }
@@ -1371,7 +1370,7 @@ namespace SwiftPrepaid
 
                     XmlReader xmlReader = XmlReader.Create(new StringReader(message));
                     if(ConfigurationManager.AppSettings["SensitiveInfo"] != null)
-                         sensitiveInfo = ConfigurationManager.AppSettings["SensitiveInfo"].ToString();
+                         sensitiveInfo = ConfigurationManager.AppSettings["SensitiveInfo"];
 
                     if (string.IsNullOrWhiteSpace(sensitiveInfo) == false && xmlReader != null)
                     {
@@ -1386,10 +1385,10 @@ namespace SwiftPrepaid
                                 sensitiveInfoElement = elem.Split('|');
                                 if (sensitiveInfoElement != null && sensitiveInfoElement.Length > 3)
                                 {
-                                    nameSpace = sensitiveInfoElement[0].ToString();
-                                    xPath = sensitiveInfoElement[1].ToString();
-                                    depth = sensitiveInfoElement[2].ToString();
-                                    actionToPerform = sensitiveInfoElement[3].ToString();
+                                    nameSpace = sensitiveInfoElement[0];
+                                    xPath = sensitiveInfoElement[1];
+                                    depth = sensitiveInfoElement[2];
+                                    actionToPerform = sensitiveInfoElement[3];
                                     if (Int32.TryParse(depth, out unitDepth))
                                     {
                                         // Every rule reuses the prefix "a", rebinding it to that
