@@ -903,14 +903,7 @@ namespace SwiftPrepaid
             }
             finally
             {
-                try
-                {
-                    swiftPrepaidService.Close();
-                }
-                catch
-                {
-                    swiftPrepaidService.Abort();
-                }
+                CloseSwiftPrepaidService(swiftPrepaidService);
                swiftPrepaidService = null;
                 
             }
@@ -1032,19 +1025,26 @@ namespace SwiftPrepaid
             }
             finally
             {
-                // The client is closed, or aborted when it cannot close cleanly.
-                try
-                {
-                    swiftPrepaidService.Close();
-                }
-                catch
-                {
-                    swiftPrepaidService.Abort();
-                }
+                CloseSwiftPrepaidService(swiftPrepaidService);
                 swiftPrepaidService = null;
             }
 
             return swiftPrepaidResponse;
+        }
+
+        /// <summary>
+        /// Closes the provider client, or aborts it when it cannot close cleanly.
+        /// </summary>
+        private static void CloseSwiftPrepaidService(PCService_DefClient swiftPrepaidService)
+        {
+            try
+            {
+                swiftPrepaidService.Close();
+            }
+            catch
+            {
+                swiftPrepaidService.Abort();
+            }
         }
 
         /// <summary>
